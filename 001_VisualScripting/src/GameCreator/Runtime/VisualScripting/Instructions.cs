@@ -1,7 +1,6 @@
 using UnityEngine;
 using GameCreator.Runtime.Common;
 using GameCreator.Runtime.VisualScripting;
-using MoreMountains.Tools;
 using System;
 using System.IO;
 using System.Threading.Tasks;
