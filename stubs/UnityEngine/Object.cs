@@ -10,7 +10,7 @@ namespace UnityEngine
         private static int s_LastInstanceId;
         private readonly int m_InstanceId = ++s_LastInstanceId;
 
-        public string name { get; set; }
+        public virtual string name { get; set; }
 
         public int GetInstanceID() => m_InstanceId;
 
@@ -84,6 +84,12 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
 
         public Transform transform => gameObject.transform;
+
+        public override string name
+        {
+            get => gameObject.name;
+            set => gameObject.name = value;
+        }
 
         // UI components replace their object's Transform with a RectTransform, as in Unity.
         internal virtual bool NeedsRectTransform => false;
