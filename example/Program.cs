@@ -14,6 +14,7 @@ using GameCreator.Runtime.VisualScripting;
 using MoreMountains.Feedbacks;
 using UnityEngine;
 using UnityEngine.UI;
+using static InstructionMasterAudioControl;
 using static UnityEngine.PlayMode;
 
 CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
@@ -136,22 +137,22 @@ var material = Deserialize<InstructionCharacterSetDriverMaterial>(("m_Character"
 Run(material);
 Show(material, $"Player's driver material: {player.Driver.Material}");
 
-(InstructionMasterAudioControl.MasterAudioCommand, string)[] commands =
+(MasterAudioCommand, string)[] commands =
 {
-    (InstructionMasterAudioControl.MasterAudioCommand.PlaySound, "Footsteps"),
-    (InstructionMasterAudioControl.MasterAudioCommand.PauseSoundGroup, "Footsteps"),
-    (InstructionMasterAudioControl.MasterAudioCommand.ResumeSoundGroup, "Footsteps"),
-    (InstructionMasterAudioControl.MasterAudioCommand.StopSound, "Footsteps"),
-    (InstructionMasterAudioControl.MasterAudioCommand.PlayPlaylist, "BGM"),
-    (InstructionMasterAudioControl.MasterAudioCommand.PausePlaylist, "BGM"),
-    (InstructionMasterAudioControl.MasterAudioCommand.ResumePlaylist, "BGM"),
-    (InstructionMasterAudioControl.MasterAudioCommand.StopPlaylist, "BGM"),
-    (InstructionMasterAudioControl.MasterAudioCommand.SetBusVolume, "SFX"),
-    (InstructionMasterAudioControl.MasterAudioCommand.SetPlaylistVolume, "BGM"),
-    (InstructionMasterAudioControl.MasterAudioCommand.SetPlaylistVolume, ""),
-    (InstructionMasterAudioControl.MasterAudioCommand.MuteBus, "SFX"),
+    (MasterAudioCommand.PlaySound, "Footsteps"),
+    (MasterAudioCommand.PauseSoundGroup, "Footsteps"),
+    (MasterAudioCommand.ResumeSoundGroup, "Footsteps"),
+    (MasterAudioCommand.StopSound, "Footsteps"),
+    (MasterAudioCommand.PlayPlaylist, "BGM"),
+    (MasterAudioCommand.PausePlaylist, "BGM"),
+    (MasterAudioCommand.ResumePlaylist, "BGM"),
+    (MasterAudioCommand.StopPlaylist, "BGM"),
+    (MasterAudioCommand.SetBusVolume, "SFX"),
+    (MasterAudioCommand.SetPlaylistVolume, "BGM"),
+    (MasterAudioCommand.SetPlaylistVolume, ""),
+    (MasterAudioCommand.MuteBus, "SFX"),
 };
-foreach ((InstructionMasterAudioControl.MasterAudioCommand command, string name) in commands)
+foreach ((MasterAudioCommand command, string name) in commands)
 {
     var control = Deserialize<InstructionMasterAudioControl>(("m_Command", command), ("m_TargetName", new PropertyGetString(name)),
         ("m_Volume", new PropertyGetDecimal(0.6)), ("m_TargetPosition", GetGameObjectInstance.Create(hero)));
