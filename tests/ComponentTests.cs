@@ -12,7 +12,9 @@ using static UnityEngine.PlayMode;
 
 public class ComponentTests : PlayTest
 {
-    private readonly GameObject m_Hero = new GameObject("Hero");
+    private readonly GameObject m_Hero;
+
+    public ComponentTests() => m_Hero = new GameObject("Hero");
 
     private SpriteRenderer Sorted(InstructionSpriteSorting.OperationType operation)
     {

@@ -14,7 +14,10 @@ public class TweenTests : PlayTest
         public float Intensity = 0.2f;
     }
 
-    private readonly Slider m_Slider = new GameObject("HP").AddComponent<Slider>();
+    private readonly Slider m_Slider;
+
+    // Made after the base constructor has entered play, so that the object is in the new scene.
+    public TweenTests() => m_Slider = new GameObject("HP").AddComponent<Slider>();
 
     private PropertyGetGameObject HP => GetGameObjectInstance.Create(m_Slider.gameObject);
 
