@@ -56,6 +56,12 @@ public class AnimatorTests : PlayTest
         m_Animator.Play("Walk");
         RunUntil(Wait(Deserialize<InstructionWaitAnimatorStateFrame>(("m_StateName", "Walk"), ("m_TargetFrame", new PropertyGetDecimal(9)))));
         Assert.InRange(Sample, 9f, 9.21f);
+
+        // At twice the speed, the frame still counts in the clip's own frames.
+        m_Animator.AddState("Run", new AnimationClip("Run", 12f, a, a, b, c, c, d), 0, 2f);
+        m_Animator.Play("Run");
+        RunUntil(Wait(Deserialize<InstructionWaitAnimatorStateFrame>(("m_StateName", "Run"), ("m_TargetFrame", new PropertyGetDecimal(9)))));
+        Assert.InRange(Sample, 9f, 9.41f);
     }
 
     [Fact]

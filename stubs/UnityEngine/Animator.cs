@@ -51,6 +51,10 @@ namespace UnityEngine
         {
             public int ShortNameHash, FullPathHash;
             public AnimationClip Clip;
+            public float Speed;
+
+            // A state's duration: its clip's length at the state's speed.
+            public float Length => Clip.length / Speed;
         }
 
         private sealed class Layer
@@ -75,13 +79,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// For the host: adds a state to a layer. A layer's first state is its default state.
+        /// For the host: adds a state to a layer, playing at the given speed. A layer's first state is
+        /// its default state.
         /// </summary>
-        public void AddState(string name, AnimationClip clip, int layer = 0)
+        public void AddState(string name, AnimationClip clip, int layer = 0, float speed = 1f)
         {
             while (m_Layers.Count <= layer) m_Layers.Add(new Layer());
             string layerName = layer == 0 ? "Base Layer" : $"Layer {layer}";
-            State state = new State { ShortNameHash = StringToHash(name), FullPathHash = StringToHash($"{layerName}.{name}"), Clip = clip };
+            State state = new State { ShortNameHash = StringToHash(name), FullPathHash = StringToHash($"{layerName}.{name}"), Clip = clip, Speed = speed };
             m_Layers[layer].States.Add(state);
             m_Layers[layer].Current ??= state;
         }
@@ -94,7 +99,7 @@ namespace UnityEngine
                 shortNameHash = layer.Current.ShortNameHash,
                 fullPathHash = layer.Current.FullPathHash,
                 normalizedTime = layer.Time,
-                length = layer.Current.Clip.length
+                length = layer.Current.Length
             };
         }
 
@@ -127,7 +132,7 @@ namespace UnityEngine
             Layer fading = m_Layers[layer];
             fading.Next = Find(fading, StringToHash(stateName));
             fading.NextTime = 0f;
-            fading.FadeLeft = normalizedTransitionDuration * fading.Current.Clip.length;
+            fading.FadeLeft = normalizedTransitionDuration * fading.Current.Length;
         }
 
         /// <summary>
@@ -139,10 +144,10 @@ namespace UnityEngine
             SpriteRenderer renderer = GetComponent<SpriteRenderer>();
             foreach (Layer layer in m_Layers)
             {
-                layer.Time += step / layer.Current.Clip.length;
+                layer.Time += step / layer.Current.Length;
                 if (layer.Next != null)
                 {
-                    layer.NextTime += step / layer.Next.Clip.length;
+                    layer.NextTime += step / layer.Next.Length;
                     layer.FadeLeft -= step;
                     if (layer.FadeLeft <= 0f)
                     {

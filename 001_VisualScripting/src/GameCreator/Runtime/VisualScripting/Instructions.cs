@@ -200,8 +200,9 @@ namespace GameCreator.Runtime.VisualScripting
 				{
 					AnimationClip clip = clipInfos[0].clip;
 					// The full normalizedTime counts every loop, so a looping state reaches the
-					// target on a later pass. Example: 1.5 * 2 s * 30 fps = 90 frames.
-					float currentFrame = stateInfo.normalizedTime * stateInfo.length * clip.frameRate;
+					// target on a later pass. The clip's own length keeps the state's speed out of the
+					// frame. Example: 1.5 * 2 s * 30 fps = 90 frames.
+					float currentFrame = stateInfo.normalizedTime * clip.length * clip.frameRate;
 
 					// 指定フレーム数に到達、または超えたら終了
 					if (currentFrame >= targetFrame)
