@@ -13,16 +13,22 @@ public class FadeTests : PlayTest
     public void AutoScreenFadeBuildsTheOverlayAndFadesAlongTheCurve()
     {
         Task fade = Start(Deserialize<InstructionAutoScreenFade>(("m_Color", new PropertyGetColor(Color.black)),
-            ("m_Duration", new PropertyGetDecimal(0.5)), ("m_OverrideStartAlpha", true)));
+            ("m_Duration", new PropertyGetDecimal(0.5))));
         Image overlay = Overlay("GC2_AutoFadeCanvas");
         Frames(6);
-        // 0.1 s of 0.5 s on the ease-in-out curve: 0.2² × (3 − 0.4).
+        // The new overlay starts clear. 0.1 s of 0.5 s on the ease-in-out curve: 0.2² × (3 − 0.4).
         Assert.Equal(0.104f, overlay.color.a, 0.001f);
 
         RunUntil(fade);
         Assert.Equal(1f, overlay.color.a);
         Assert.True(overlay.raycastTarget);
         Assert.Equal(32700, GameObject.Find("GC2_AutoFadeCanvas").GetComponent<Canvas>().sortingOrder);
+
+        // The override starts the next fade again from its start alpha, 0.
+        fade = Start(Deserialize<InstructionAutoScreenFade>(("m_Duration", new PropertyGetDecimal(0.5)), ("m_OverrideStartAlpha", true)));
+        Frames(6);
+        Assert.InRange(overlay.color.a, 0.1f, 0.15f);
+        RunUntil(fade);
     }
 
     [Fact]

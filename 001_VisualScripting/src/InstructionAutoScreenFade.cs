@@ -50,6 +50,8 @@ public class InstructionAutoScreenFade : Instruction
             imgGO.transform.SetParent(canvasGO.transform, false);
             
             fadeImage = imgGO.AddComponent<Image>();
+            // A new overlay starts clear, so the first fade rises from alpha 0.
+            fadeImage.color = Color.clear;
             
             RectTransform rt = fadeImage.GetComponent<RectTransform>();
             rt.anchorMin = Vector2.zero;
