@@ -62,7 +62,8 @@ public class ComponentTests : PlayTest
     {
         Command(MasterAudioCommand.PlaySound, "Footsteps");
         Command(MasterAudioCommand.PlaySound, "Footsteps", m_Hero);
-        Assert.Equal(new[] { new PlayingSound(0.5f, 1.5f, 0.2f, null), new PlayingSound(0.5f, 1.5f, 0.2f, m_Hero.transform) },
+        // The fade time is no delay: both start at once.
+        Assert.Equal(new[] { new PlayingSound(0.5f, 1.5f, 0f, null), new PlayingSound(0.5f, 1.5f, 0f, m_Hero.transform) },
             MasterAudio.PlayingSounds["Footsteps"]);
 
         Command(MasterAudioCommand.PauseSoundGroup, "Footsteps");

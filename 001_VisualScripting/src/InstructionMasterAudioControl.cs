@@ -46,9 +46,10 @@ public class InstructionMasterAudioControl : Instruction
         {
             case MasterAudioCommand.PlaySound:
                 // With a GameObject given, the sound is played in 3D attached to its transform;
-                // otherwise it plays without a position.
-                if (targetObj != null) MasterAudio.PlaySound3DAtTransform(target, targetObj.transform, volume, pitch, fadeOut);
-                else MasterAudio.PlaySound(target, volume, pitch, fadeOut);
+                // otherwise it plays without a position. Both start at once: their next argument is a
+                // delay, not a fade time.
+                if (targetObj != null) MasterAudio.PlaySound3DAtTransform(target, targetObj.transform, volume, pitch);
+                else MasterAudio.PlaySound(target, volume, pitch);
                 break;
 
             case MasterAudioCommand.StopSound:

@@ -25,10 +25,10 @@ namespace DarkTonic.MasterAudio
 
         public static float PlaylistMasterVolume { get; set; } = 1f;
 
-        public static void PlaySound(string sType, float volume, float pitch, float delay) =>
+        public static void PlaySound(string sType, float volume, float pitch, float delay = 0f) =>
             PlaySound3DAtTransform(sType, null, volume, pitch, delay);
 
-        public static void PlaySound3DAtTransform(string sType, Transform sourceTrans, float volume, float pitch, float delay)
+        public static void PlaySound3DAtTransform(string sType, Transform sourceTrans, float volume, float pitch, float delay = 0f)
         {
             if (!PlayingSounds.TryGetValue(sType, out List<PlayingSound> sounds)) PlayingSounds[sType] = sounds = new();
             sounds.Add(new PlayingSound(volume, pitch, delay, sourceTrans));
