@@ -115,7 +115,7 @@ public class InstructionFadeScreen : Instruction
             imageObj.transform.SetParent(fadeObj.transform, false);
             
             Image img = imageObj.AddComponent<Image>();
-            img.color = new Color(0, 0, 0, 0); 
+            img.color = Color.clear; 
             img.raycastTarget = false; 
 
             RectTransform rt = img.GetComponent<RectTransform>();
