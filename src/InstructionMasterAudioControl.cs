@@ -38,7 +38,7 @@ public class InstructionMasterAudioControl : Instruction
         // Every property is read on each run, including those the selected command ignores.
         string target = m_TargetName.Get(args);
         float volume = (float)m_Volume.Get(args);
-        float fadeOut = (float)m_FadeTime.Get(args);
+        float fadeTime = (float)m_FadeTime.Get(args);
         float pitch = (float)m_Pitch.Get(args);
         GameObject targetObj = m_TargetPosition.Get(args);
 
